@@ -16,7 +16,7 @@ namespace SetRandomBackground
         private static void Main(string[] args)
         {
             SettingsManager.CheckDependencies();
-            loadImages = SpotlightHandler.GetImages(SettingsFile.GallerySource.sg_LibraryFolder, true, false);
+            loadImages = SpotlightHandler.GetImages(SettingsFile.GallerySource.LocalFolder, true, false);
             // This check comes before the settings and history are loaded, so an empty library
             // exits without touching them.
             if (loadImages.Count == 0)

@@ -115,10 +115,10 @@ namespace WinDesktopSpotlight {
             var WIDTH = img.Width;
 
             // Width and Height are in DIPs. The ratio rounds, for example 1920/1080 to 1.8 and
-            // 1080/1920 to 0.6, so 1920×1080 is caught only by its explicit size check.
+            // 1080/1920 to 0.6, so each shape is compared with its rounded value.
             double value = Math.Round(WIDTH / HEIGHT, 1); // round to 1 decimal place
 
-            if (value == 1.7 || WIDTH == 1920 && HEIGHT == 1080) // 16:9
+            if (value == 1.8 || WIDTH == 1920 && HEIGHT == 1080) // 16:9
             {
                 aspectRatio = "16:9";
             } else if (value == 0.6 || WIDTH == 1080 && HEIGHT == 1920) {

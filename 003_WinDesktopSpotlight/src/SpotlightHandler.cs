@@ -103,7 +103,7 @@ namespace WinDesktopSpotlight {
         }
 
         /// <summary>
-        /// When both filters are set, pcOnly wins. A source other than Favorites or All adds
+        /// When both filters are set, pcOnly wins. A source other than Favorites or LocalFolder adds
         /// nothing.
         /// </summary>
         public static List<ImageInfo> GetImages(GallerySource source, bool pcOnly = false, bool mobileOnly = false) {
@@ -130,7 +130,7 @@ namespace WinDesktopSpotlight {
                         }
                     }
                     // if not favorites source, return all images
-                    else if (source == GallerySource.All) {
+                    else if (source == GallerySource.LocalFolder) {
                         iList.Add(img);
                     }
                 }
@@ -144,7 +144,7 @@ namespace WinDesktopSpotlight {
                                 if(IsFavorited(imgPath)) {
                                     iList.Add(img);
                                 }
-                            } else if (source == GallerySource.All) {
+                            } else if (source == GallerySource.LocalFolder) {
                                 iList.Add(img);
                             }
                         }
@@ -155,7 +155,7 @@ namespace WinDesktopSpotlight {
                                     iList.Add(img);
                                 }
                             }
-                            else if (source == GallerySource.All) {
+                            else if (source == GallerySource.LocalFolder) {
                                 iList.Add(img);
                             }
                         }

@@ -285,8 +285,8 @@ namespace WinDesktopSpotlight
         {
             initializationPbar.Visibility = Visibility.Visible;
             Windows.PackageDownloadInfo pack = new Windows.PackageDownloadInfo();
-            // If the update check failed, the dialog is never shown and the progress bar made
-            // visible above stays visible.
+            // If the update check failed, the dialog is never shown and the progress bar is
+            // hidden again.
             if (!pack.updateCheckFailed)
             {
                 // Centres the dialog on this window: with Left 100, Width 800 and a 400-wide
@@ -310,6 +310,10 @@ namespace WinDesktopSpotlight
                     InitGallery();
                 }
                 this.Opacity = 1.0;
+            }
+            else
+            {
+                initializationPbar.Visibility = Visibility.Hidden;
             }
         }
 
