@@ -31,7 +31,7 @@ namespace WinDesktopSpotlight.Tests {
                 }
                 Directory.CreateDirectory(folder);
             }
-            SettingsManager.LoadConfig();
+            SettingsManager.CheckDependencies();
             SettingsManager.currentSettings = new Data.SettingsFile();
             SettingsManager.SavePrefs();
         }
