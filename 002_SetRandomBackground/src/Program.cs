@@ -61,7 +61,9 @@ namespace SetRandomBackground
             int idx = rnd.Next(0, loadImages.Count);
             if (!SettingsManager.currentSettings.UseAdvancedRandomSelectionForBackground)
             {
-                Wallpaper.Set(new System.Uri(loadImages[idx].ImagePath), SettingsManager.currentSettings.BackgroundStyle);
+                // Blocked images are already removed, so every image may be gone here.
+                if (loadImages.Count > 0)
+                    Wallpaper.Set(new System.Uri(loadImages[idx].ImagePath), SettingsManager.currentSettings.BackgroundStyle);
                 return;
             }
             // Every image already in the history is dropped from the candidate list. The loop
@@ -119,6 +121,8 @@ namespace SetRandomBackground
             {
                 loadImages.Remove(ii);
             }
+            // The history is used by the rotation, so blocked images leave it too.
+            history.RemoveAll(path => SettingsManager.filePermissions.Exists(fp => fp.filePath == path));
         }
 
         private static void EliminateNonExistingFiles()

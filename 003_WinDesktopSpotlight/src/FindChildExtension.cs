@@ -14,7 +14,7 @@ namespace WinDesktopSpotlight {
             if (DepObj != null) {
                 for (int i = 0; i < VisualTreeHelper.GetChildrenCount(DepObj); i++) {
                     var childVisual = VisualTreeHelper.GetChild(DepObj, i) as FrameworkElement;
-                    if (childVisual.GetType() == typeof(T) && childVisual.Name == name) {
+                    if (childVisual?.GetType() == typeof(T) && childVisual.Name == name) {
                         returnVal = (T)System.Convert.ChangeType(childVisual, typeof(T));
                         break;
                     } else {

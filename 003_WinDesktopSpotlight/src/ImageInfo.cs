@@ -99,7 +99,7 @@ namespace WinDesktopSpotlight {
 
                     } finally
                     {
-                        if (aspectRatio == "") {
+                        if (string.IsNullOrEmpty(aspectRatio)) {
                             aspectRatio = "undefined";
                         }
                     }

@@ -49,7 +49,7 @@ namespace WinDesktopSpotlight {
             foreach (string entry in files) {
                 if (!File.Exists(appScopeFolderPath + Path.GetFileName(entry) + ".jpg")) // Find original name without extension.extension.jpg
                 {
-                    FileStream stm = File.Open(entry, FileMode.Open);
+                    using (FileStream stm = File.Open(entry, FileMode.Open))
                     // Only entries that IsImage accepts are copied.
                     if (Extension.IsImage(stm)) {
                         stm.Close();
@@ -69,13 +69,14 @@ namespace WinDesktopSpotlight {
                         filePath = appScopeFolderPath + Path.GetFileName(entry) + "_" + i + ".jpg";
                         while (File.Exists(filePath)) // while our file exists, find a number that doesnt.
                         {
+                            if (new FileInfo(filePath).Length == entryFileSize) break; // this content is already kept under this number
                             i += 1;
                             filePath = appScopeFolderPath + Path.GetFileName(entry) + "_" + i + ".jpg";
                         }
 
                         // found an empty slot.
                         if (!File.Exists(filePath)) {
-                            FileStream stm = File.Open(entry, FileMode.Open);
+                            using (FileStream stm = File.Open(entry, FileMode.Open))
                             if (Extension.IsImage(stm)) {
                                 stm.Close();
                                 File.Copy(entry, filePath);

@@ -33,10 +33,11 @@ namespace WinDesktopSpotlight {
         /// </summary>
         public static void Set(Uri uri, Style style) {
 
-            System.Drawing.Image img = System.Drawing.Image.FromStream(new System.Net.WebClient().OpenRead(uri.ToString()));
-
             string tempPath = Path.Combine(Path.GetTempPath(), "wallpaper.bmp");
-            img.Save(tempPath, ImageFormat.Bmp);
+            using (WebClient client = new WebClient())
+            using (Stream stream = client.OpenRead(uri.ToString()))
+            using (System.Drawing.Image img = System.Drawing.Image.FromStream(stream))
+                img.Save(tempPath, ImageFormat.Bmp);
 
             RegistryKey key = Registry.CurrentUser.OpenSubKey(@"Control Panel\Desktop", true);
 
@@ -56,6 +57,7 @@ namespace WinDesktopSpotlight {
                 key.SetValue(@"WallpaperStyle", 1.ToString());
                 key.SetValue(@"TileWallpaper", 1.ToString());
             }
+            key.Close();
 
             // These flags write the change to the user profile and broadcast it so running apps
             // pick it up.

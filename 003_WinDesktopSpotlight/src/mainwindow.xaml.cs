@@ -50,7 +50,12 @@ namespace WinDesktopSpotlight
         private void Bgrwr_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             // Runs on the UI thread once loading ends, so the gallery is bound only after all four
-            // lists are filled.
+            // lists are filled. A failure while syncing or loading is logged and shown first.
+            if (e.Error != null)
+            {
+                LoggerHelper.LogError(e.Error, "Loading gallery");
+                MessageBox.Show("There was an error while loading the images.");
+            }
             InitGallery();
             initializationPbar.Visibility = Visibility.Hidden;
         }
@@ -336,15 +341,17 @@ namespace WinDesktopSpotlight
 
         private void btnSetSelectedItemAsDesktopBackground_Click(object sender, RoutedEventArgs e)
         {
-            // Assumes an item is selected; with no selection the cast gives null and reading
-            // ImagePath throws.
-            Wallpaper.Set(new Uri(((ImageInfo)lbImageGallery.SelectedItem).ImagePath), Wallpaper.Style.Centered);
+            // With no item selected there is nothing to set.
+            if (lbImageGallery.SelectedItem != null)
+                Wallpaper.Set(new Uri(((ImageInfo)lbImageGallery.SelectedItem).ImagePath), Wallpaper.Style.Centered);
         }
 
         //Adds selected Item to favorites
         private void btnAddSelectedItemToFavorites_Click(object sender, RoutedEventArgs e)
         {
             var item = (ImageInfo)lbImageGallery.SelectedItem;
+            if (item == null)
+                return;
             // Adds without a duplicate check, and the favourite lists shown are not refreshed
             // until they are loaded again.
             SettingsManager.favorites.Add(new FavoritesFile(item.ImagePath));
@@ -365,6 +372,8 @@ namespace WinDesktopSpotlight
         private void btnBlacklistSelectedItem_Click(object sender, RoutedEventArgs e)
         {
             var item = (ImageInfo)lbImageGallery.SelectedItem;
+            if (item == null)
+                return;
             var file = new FilePermissions();
             file.fileName = item.ImageName;
             file.filePath = item.ImagePath;

@@ -213,6 +213,7 @@ namespace WinDesktopSpotlight.Core
                     ts.RootFolder.DeleteTask("WinDesktopSpotlightDailySync");
                 }
             }
+            ts.Dispose();
         }
 
         public static void CheckDependencies()

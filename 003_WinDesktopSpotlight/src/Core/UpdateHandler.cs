@@ -21,7 +21,8 @@ namespace WinDesktopSpotlight.Core
 
             try
             {
-                updateInfo = (UpdateFile)mySerializer.Deserialize(XmlReader.Create("http://updates.example/AppDataHost/WinDesktopSpotlight/verInfo.xml"));
+                using (XmlReader reader = XmlReader.Create("https://updates.example/AppDataHost/WinDesktopSpotlight/verInfo.xml"))
+                    updateInfo = (UpdateFile)mySerializer.Deserialize(reader);
             }
             catch(Exception ex)
             {

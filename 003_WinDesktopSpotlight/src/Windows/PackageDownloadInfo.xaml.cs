@@ -14,8 +14,8 @@ namespace WinDesktopSpotlight.Windows
     /// </summary>
     public partial class PackageDownloadInfo : Window
     {
-        const string downloadPackageInfoURL = "http://apphost.example/AppDataHost/WinDesktopSpotlight/Packages/imgPackageInfo.xml";
-        const string downloadImagesURL = "http://apphost.example/AppDataHost/WinDesktopSpotlight/Packages/Files/";
+        const string downloadPackageInfoURL = "https://apphost.example/AppDataHost/WinDesktopSpotlight/Packages/imgPackageInfo.xml";
+        const string downloadImagesURL = "https://apphost.example/AppDataHost/WinDesktopSpotlight/Packages/Files/";
 
         public bool noUpdate = true;
         ImgPackageInfoFile currentPackageInfo = null;
@@ -30,7 +30,8 @@ namespace WinDesktopSpotlight.Windows
             XmlSerializer ser = new XmlSerializer(typeof(ImgPackageInfoFile));
             try
             {
-                currentPackageInfo = (ImgPackageInfoFile)ser.Deserialize(System.Xml.XmlReader.Create(downloadPackageInfoURL));
+                using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(downloadPackageInfoURL))
+                    currentPackageInfo = (ImgPackageInfoFile)ser.Deserialize(reader);
                
             }
             catch (Exception)
@@ -79,7 +80,7 @@ namespace WinDesktopSpotlight.Windows
                 ImageInfo info = download.Info;
                 using (WebClient client = new WebClient())
                 {
-                    client.DownloadFileAsync(new Uri(downloadImagesURL + info.ImageName), download.TargetPath);
+                    client.DownloadFileAsync(new Uri(downloadImagesURL + info.ImageName), download.TargetPath, download.TargetPath);
                     client.DownloadFileCompleted += Client_DownloadFileCompleted;
                     btnDownloadImages.IsEnabled = false;
                 }
@@ -105,6 +106,14 @@ namespace WinDesktopSpotlight.Windows
 
         void Client_DownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            //a failed download is logged, its partial file removed and it is not counted as done
+            if (e.Error != null || e.Cancelled)
+            {
+                if (e.Error != null)
+                    LoggerHelper.LogError(e.Error, "Image download");
+                System.IO.File.Delete((string)e.UserState);
+                return;
+            }
             //check file download process
             //when download is done , show the up to date panel
             if (pbDownload.Value == pbDownload.Maximum - 1)

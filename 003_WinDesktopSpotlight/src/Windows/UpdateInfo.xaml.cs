@@ -49,7 +49,7 @@ namespace WinDesktopSpotlight.Windows
 
         private void tbSelectCustomSkin_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            System.Diagnostics.Process.Start("http://apphost.example/index.php/software-tools/21-win-desktop-spotlight");
+            System.Diagnostics.Process.Start("https://apphost.example/index.php/software-tools/21-win-desktop-spotlight");
         }
     }
 }
