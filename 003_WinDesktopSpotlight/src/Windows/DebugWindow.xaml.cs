@@ -14,7 +14,7 @@ namespace WinDesktopSpotlight.Windows
             InitializeComponent();
         }
 
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void btnSerializeImgPackage_Click(object sender, RoutedEventArgs e)
         {
             // Writes a sample package file with no loaded data.
             ImgPackageInfoFile.SaveXMLSample();

@@ -18,7 +18,7 @@ namespace WinDesktopSpotlight.Windows
 
         }
 
-        private void button_Click(object sender, RoutedEventArgs e)
+        private void btnNext_Click(object sender, RoutedEventArgs e)
         {
             if ((string)btnNext.Content != "Finish")
             {

@@ -27,27 +27,27 @@ namespace WinDesktopSpotlight.Windows
             tbChangelog.Text = f.changes;
         }
 
-        private void button_Click(object sender, RoutedEventArgs e)
+        private void btnClose_Click(object sender, RoutedEventArgs e)
         {
             this.Close();
         }
 
-        private void tbSelectCustomSkin_MouseEnter(object sender, MouseEventArgs e)
+        private void tbOpenDownloadPage_MouseEnter(object sender, MouseEventArgs e)
         {
-            tbSelectCustomSkin.Foreground = new SolidColorBrush(Color.FromRgb(249, 213, 89));
+            tbOpenDownloadPage.Foreground = new SolidColorBrush(Color.FromRgb(249, 213, 89));
         }
 
-        private void tbSelectCustomSkin_MouseLeave(object sender, MouseEventArgs e)
+        private void tbOpenDownloadPage_MouseLeave(object sender, MouseEventArgs e)
         {
-            tbSelectCustomSkin.Foreground = new SolidColorBrush(Color.FromRgb(82, 227, 249));
+            tbOpenDownloadPage.Foreground = new SolidColorBrush(Color.FromRgb(82, 227, 249));
         }
 
-        private void tbSelectCustomSkin_MouseDown(object sender, MouseButtonEventArgs e)
+        private void tbOpenDownloadPage_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            tbSelectCustomSkin.Foreground = new SolidColorBrush(Color.FromRgb(255, 255, 255));
+            tbOpenDownloadPage.Foreground = new SolidColorBrush(Color.FromRgb(255, 255, 255));
         }
 
-        private void tbSelectCustomSkin_MouseUp(object sender, MouseButtonEventArgs e)
+        private void tbOpenDownloadPage_MouseUp(object sender, MouseButtonEventArgs e)
         {
             System.Diagnostics.Process.Start("https://apphost.example/index.php/software-tools/21-win-desktop-spotlight");
         }
