@@ -139,17 +139,17 @@ namespace WinDesktopSpotlight {
             Storyboard moveStoryboard = this.Resources["movePanelLeft"] as Storyboard;
             // Edits the shared storyboard's only animation in place, so From/To persist between
             // calls.
-            ThicknessAnimation da = (ThicknessAnimation)moveStoryboard.Children[0];
+            ThicknessAnimation thicknessAnimation = (ThicknessAnimation)moveStoryboard.Children[0];
 
             // switch page numbers, and animate them in.
             switch (pageNo) {
                 case 1:
-                    da.From = new Thickness(-300, 0, 0, 0);
-                    da.To = new Thickness(0, 0, 0, 0);
+                    thicknessAnimation.From = new Thickness(-300, 0, 0, 0);
+                    thicknessAnimation.To = new Thickness(0, 0, 0, 0);
                     break;
                 case 2:
-                    da.From = new Thickness(0, 0, 0, 0);
-                    da.To = new Thickness(-300, 0, 0, 0);
+                    thicknessAnimation.From = new Thickness(0, 0, 0, 0);
+                    thicknessAnimation.To = new Thickness(-300, 0, 0, 0);
                     break;
 
 

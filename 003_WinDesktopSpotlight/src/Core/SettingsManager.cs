@@ -81,8 +81,8 @@ namespace WinDesktopSpotlight.Core
             if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"userData\favorites.xml"))
             {
                 FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"userData\favorites.xml", FileMode.Open);
-                XmlSerializer bf = new XmlSerializer(typeof(List<FavoritesFile>));
-                var res = (List<FavoritesFile>)bf.Deserialize(fs);
+                XmlSerializer ser = new XmlSerializer(typeof(List<FavoritesFile>));
+                var res = (List<FavoritesFile>)ser.Deserialize(fs);
                 fs.Close();
 
                 return res;
@@ -99,8 +99,8 @@ namespace WinDesktopSpotlight.Core
             if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"userData\config.cfg"))
             {
                 FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"userData\config.cfg", FileMode.Open);
-                XmlSerializer bf = new XmlSerializer(typeof(SettingsFile));
-                var res = (SettingsFile)bf.Deserialize(fs);
+                XmlSerializer ser = new XmlSerializer(typeof(SettingsFile));
+                var res = (SettingsFile)ser.Deserialize(fs);
                 fs.Close();
 
                 return res;
@@ -118,8 +118,8 @@ namespace WinDesktopSpotlight.Core
             if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"userData\filePermissions.xml"))
             {
                 FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + @"userData\filePermissions.xml", FileMode.Open);
-                XmlSerializer bf = new XmlSerializer(typeof(List<FilePermissions>));
-                var res = (List<FilePermissions>)bf.Deserialize(fs);
+                XmlSerializer ser = new XmlSerializer(typeof(List<FilePermissions>));
+                var res = (List<FilePermissions>)ser.Deserialize(fs);
                 fs.Close();
 
                 return res;
