@@ -79,7 +79,7 @@ namespace WinDesktopSpotlight
         private void InitGallery()
         {
             //Set grid size type
-            SetGalleryGridSize((int)SettingsManager.currentSettings.galleryGridSize);
+            SetGalleryGridSize(SettingsManager.currentSettings.galleryGridSize);
 
             //Sets gallery source
             if (SettingsManager.currentSettings.gallerySource == SettingsFile.GallerySource.LocalFolder)
@@ -148,27 +148,26 @@ namespace WinDesktopSpotlight
         /// <summary>
         /// Sets ListBox Gallery style
         /// </summary>
-        /// <param name="resourceID"></param>
-        private void SetGalleryGridSize(int resourceID)
+        /// <param name="gridSize"></param>
+        private void SetGalleryGridSize(SettingsFile.GalleryGridType gridSize)
         {
             ItemsPanelTemplate panelTemplate = null;
-            // 0, 1 and 2 match the order of GalleryGridType (1x1, 2x2, 3x3); any other value
-            // leaves the panel and button colors as they were.
-            switch (resourceID)
+            // Any other value leaves the panel and button colors as they were.
+            switch (gridSize)
             {
-                case 0: //grid - 1x1
+                case SettingsFile.GalleryGridType.Grid1x1:
                     panelTemplate = (ItemsPanelTemplate)this.Resources["ImageGalleryPanel1"];
                     btnGridSize1.Foreground = Brushes.Cyan;
                     btnGridSize2.Foreground = Brushes.LightGray;
                     btnGridSize4.Foreground = Brushes.LightGray;
                     break;
-                case 1: //grid - 2x2
+                case SettingsFile.GalleryGridType.Grid2x2:
                     panelTemplate = (ItemsPanelTemplate)this.Resources["ImageGalleryPanel2"];
                     btnGridSize2.Foreground = Brushes.Cyan;
                     btnGridSize1.Foreground = Brushes.LightGray;
                     btnGridSize4.Foreground = Brushes.LightGray;
                     break;
-                case 2: //grid - 3x3
+                case SettingsFile.GalleryGridType.Grid3x3:
                     panelTemplate = (ItemsPanelTemplate)this.Resources["ImageGalleryPanel3"];
                     btnGridSize4.Foreground = Brushes.Cyan;
                     btnGridSize2.Foreground = Brushes.LightGray;
@@ -184,7 +183,7 @@ namespace WinDesktopSpotlight
 
         private void btnGridSize1_Click(object sender, RoutedEventArgs e)
         {
-            SetGalleryGridSize(0);
+            SetGalleryGridSize(SettingsFile.GalleryGridType.Grid1x1);
             SettingsManager.currentSettings.galleryGridSize = SettingsFile.GalleryGridType.Grid1x1;
             SettingsManager.SavePrefs();
             btnGridSize1.Foreground = Brushes.Cyan;
@@ -193,7 +192,7 @@ namespace WinDesktopSpotlight
         }
         private void btnGridSize2_Click(object sender, RoutedEventArgs e)
         {
-            SetGalleryGridSize(1);
+            SetGalleryGridSize(SettingsFile.GalleryGridType.Grid2x2);
             SettingsManager.currentSettings.galleryGridSize = SettingsFile.GalleryGridType.Grid2x2;
             SettingsManager.SavePrefs();
             btnGridSize2.Foreground = Brushes.Cyan;
@@ -202,7 +201,7 @@ namespace WinDesktopSpotlight
         }
         private void btnGridSize4_Click(object sender, RoutedEventArgs e)
         {
-            SetGalleryGridSize(2);
+            SetGalleryGridSize(SettingsFile.GalleryGridType.Grid3x3);
             SettingsManager.currentSettings.galleryGridSize = SettingsFile.GalleryGridType.Grid3x3;
             SettingsManager.SavePrefs();
             btnGridSize4.Foreground = Brushes.Cyan;
