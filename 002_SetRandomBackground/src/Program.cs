@@ -31,9 +31,8 @@ namespace SetRandomBackground
                 string historyPath = AppDomain.CurrentDomain.BaseDirectory + "userData\\rndBckgHistory.xml";
                 FileStream fs = new FileStream(historyPath, FileMode.Open);
                 XmlSerializer sDes = new XmlSerializer(typeof(List<string>));
-                List<string> loadHistory = (List<string>)sDes.Deserialize(fs);
+                history = (List<string>)sDes.Deserialize(fs);
                 fs.Close();
-                history = loadHistory;
             }
             // Blocked images must be removed before selection, otherwise one could be picked and
             // written to the history.

@@ -9,13 +9,12 @@ namespace WinDesktopSpotlight {
         /// don't match) and whose Name equals name. Returns default(T) when nothing matches.
         /// </summary>
         public static T FindChild<T>(this FrameworkElement obj, string name) {
-            DependencyObject DepObj = (DependencyObject)obj;
             T returnVal = default(T);
-            if (DepObj != null) {
-                for (int i = 0; i < VisualTreeHelper.GetChildrenCount(DepObj); i++) {
-                    var childVisual = VisualTreeHelper.GetChild(DepObj, i) as FrameworkElement;
+            if (obj != null) {
+                for (int i = 0; i < VisualTreeHelper.GetChildrenCount(obj); i++) {
+                    var childVisual = VisualTreeHelper.GetChild(obj, i) as FrameworkElement;
                     if (childVisual?.GetType() == typeof(T) && childVisual.Name == name) {
-                        returnVal = (T)System.Convert.ChangeType(childVisual, typeof(T));
+                        returnVal = (T)(object)childVisual;
                         break;
                     } else {
                         // A non-null result from this child's subtree ends the search, so later

@@ -77,10 +77,9 @@ namespace WinDesktopSpotlight.Windows
 
             foreach (var download in downloads)
             {
-                ImageInfo info = download.Info;
                 using (WebClient client = new WebClient())
                 {
-                    client.DownloadFileAsync(new Uri(downloadImagesURL + info.ImageName), download.TargetPath, download.TargetPath);
+                    client.DownloadFileAsync(new Uri(downloadImagesURL + download.Info.ImageName), download.TargetPath, download.TargetPath);
                     client.DownloadFileCompleted += Client_DownloadFileCompleted;
                     btnDownloadImages.IsEnabled = false;
                 }
