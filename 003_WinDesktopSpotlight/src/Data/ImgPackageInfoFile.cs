@@ -47,8 +47,8 @@ namespace WinDesktopSpotlight.Data
         public void LoadDataFromDirectory(string directoryPath)
         {
             //method for constructing info about images inside of a directory
-            string[] imgeFilesOnDisk = Directory.GetFiles(directoryPath); // get all files on current dir
-            foreach (string currentFilePath in imgeFilesOnDisk)
+            string[] imageFilesOnDisk = Directory.GetFiles(directoryPath); // get all files on current dir
+            foreach (string currentFilePath in imageFilesOnDisk)
             {
                 ImageInfo imgInfo = new ImageInfo();
 
